@@ -4,8 +4,8 @@ using System.Drawing.Imaging;
 using System.Threading;
 using System.Media;
 using System.Windows.Forms;
-using jkBPrj;
-using Point3D = jkBPrj.BASIS_GLOBALS.Point3D;
+using zenraTra;
+using Point3D = zenraTra.BASIS_GLOBALS.Point3D;
 
 namespace PPM
 {

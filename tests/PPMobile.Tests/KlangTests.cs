@@ -1,0 +1,103 @@
+using System;
+using System.Drawing;
+using System.IO;
+using System.Reflection;
+using System.Runtime.Serialization;
+using PPM;
+using Xunit;
+using zenraTra;
+using Point3D = zenraTra.BASIS_GLOBALS.Point3D;
+
+namespace PPMobile.Tests {
+	public class KlangTests {
+		static Point3D P(int X, int Y, int Z) {
+			Point3D p;
+			p.X = X; p.Y = Y; p.Z = Z;
+			return p;
+		}
+
+		[Fact]
+		public void Klangdatei_nach_Nummer_und_Thema_fehlende_Datei_spielt_nicht() {
+			using (var F = new PERPETUUM_MOBILE()) {
+				DIRECTSOUND DS = F.PPMGlobals.DSound;
+				Assert.Equal(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Klaenge", "Thema1", "Klang3.wav"), DS.Sounds[3].Datei);
+				Assert.Null(DS.Sounds[0]);
+				Assert.Null(DS.Sounds[10]);
+				// Thema 2 hat keine Dateien: wird neu geladen, nichts spielt, nichts stürzt ab
+				F.PPMGlobals.Klangthema = 2;
+				DS.Sound_Play(3, false, false, false, P(0, 0, 0), P(0, 0, 0));
+				DS.Sound_Play(3, false, false, true, P(0, 0, 0), P(0, 0, 0));
+				Assert.Null(DS.Sounds[3]);
+				Assert.Null(DS.MMSoundPlayer[3]);
+			}
+		}
+
+		[Fact]
+		public void Ausgabeart_aus_Klangthema_und_Klang3D() {
+			using (var F = new PERPETUUM_MOBILE()) {
+				PPMOBILE_GLOBALS G = F.PPMGlobals;
+				G.Klangthema = 0; G.Klang3D = true;
+				Assert.False(G.DSound.DS_Ausg);
+				Assert.False(G.DSound.Sound_Ausg);
+				G.Klangthema = 1;
+				Assert.True(G.DSound.DS_Ausg);
+				Assert.False(G.DSound.Sound_Ausg);
+				G.Klang3D = false;
+				Assert.False(G.DSound.DS_Ausg);
+				Assert.True(G.DSound.Sound_Ausg);
+			}
+		}
+
+		[Fact]
+		public void Hoerer_Raumtiefe_entspricht_Abstandsfaktor() {
+			using (var F = new PERPETUUM_MOBILE()) {
+				DIRECTSOUND DS = F.PPMGlobals.DSound;
+				DS.Direct3D_Listener(4, new Point(0, 800), 25, P(400, 300, 200), P(8, 0, 0), P(0, 0, 1), P(0, 1, 0));
+				Assert.Equal(2f, DS.Hoerer.Position.X, 3);
+				Assert.Equal(1.5f, DS.Hoerer.Position.Y, 3);
+				Assert.Equal(1f, DS.Hoerer.Position.Z, 3);
+				Assert.Equal(1f, DS.Hoerer.Geschwindigkeit.X, 3);		// 8 je Aufruf, 25 Aufrufe je Sekunde
+				DS.Set3DListener(new Rectangle(0, 0, 800, 600), 2, new Point(0, 800));
+				Assert.Equal(2f, DS.Hoerer.Position.Z, 3);				// Raummitte
+			}
+		}
+
+		[Fact]
+		public void Ball_an_Rueckwand_spielt_Klang3_im_3D_Puffer() {
+			using (var F = new PERPETUUM_MOBILE()) {
+				PPMOBILE_GLOBALS G = F.PPMGlobals;
+				G.Klang3D = true;
+				G.DSound.Direct3D_Listener(4, new Point(0, 800), 25, P(0, 0, 0), P(0, 0, 0), P(0, 0, 1), P(0, 1, 0));
+				var Kugel = (Ball)FormatterServices.GetUninitializedObject(typeof(Ball));
+				Kugel.Wand = 6;
+				Kugel.Pos = P(200, 0, 800);
+				var SM = (SphereManager)FormatterServices.GetUninitializedObject(typeof(SphereManager));
+				typeof(SphereManager).GetField("PPMGlobals", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(SM, G);
+				SM.First = Kugel;
+				typeof(SphereManager).GetMethod("Klangausgabe", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(SM, null);
+				Assert.Equal(1, G.DSound.Sounds[3].Abgespielt);
+				Assert.Equal(4f, G.DSound.Sounds[3].Position.Z, 3);
+				Assert.Equal(0, G.DSound.Sounds[1].Abgespielt);
+			}
+		}
+
+		[Fact]
+		public void Sensorzeile_meldet_Beschleunigung_unlesbare_nichts() {
+			if (SENSOREN.BSensor == null) {SENSOREN.BSensor = new Beschleunigungssensor();}
+			int Meldungen = 0;
+			object Absender = null;
+			EventHandler H = (s, e) => { Meldungen++; Absender = s; };
+			SENSOREN.BSensor.DatenGeaendert += H;
+			SENSOREN.Zeile("B 0.5 0 -0.5");
+			Assert.Equal(1, Meldungen);
+			Assert.Same(SENSOREN.BSensor, Absender);
+			Assert.Equal(0.5f, SENSOREN.BSensor.X);
+			Assert.Equal(0f, SENSOREN.BSensor.Y);
+			Assert.Equal(-0.5f, SENSOREN.BSensor.Z);
+			SENSOREN.Zeile("B 0,5 x");
+			SENSOREN.Zeile("Unsinn");
+			Assert.Equal(1, Meldungen);
+			SENSOREN.BSensor.DatenGeaendert -= H;
+		}
+	}
+}
