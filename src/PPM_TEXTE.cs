@@ -2,8 +2,8 @@ namespace PPM {
 	/// <summary>Texte des Perpetuum mobile  [Sprache, Eintrag]   Sprache 0: Deutsch, 1: Englisch</summary>
 	public static class PPM_TEXTE {
 		public static string[,] ProjektTexte = new string[2,4] {
-			{"Perpetuum mobile", "Perpetuum mobile - Kugeln bewegen sich, prallen ab und drehen sich in einem 3D-Raum.\r\nwww.vendor.example\r\nDownload-Shop\r\nEntwickler", "Perpetuum mobile: rechte Maustaste für das Kontextmenü", "Perpetuum mobile - Testversion"},
-			{"Perpetuum mobile", "Perpetuum mobile - balls move, bounce and spin in a 3D room.\r\nwww.vendor.example\r\nDownload-Shop\r\ndevelopers", "Perpetuum mobile: right mouse button for the context menu", "Perpetuum mobile - test version"}
+			{"Perpetuum mobile", "Perpetuum mobile: Kugeln bewegen sich, prallen ab und drehen sich in einem 3D-Raum. Mehr unter www.vendor.example, im Download-Shop und bei den Entwicklern.", "Perpetuum mobile: rechte Maustaste für das Kontextmenü", "Perpetuum mobile - Testversion"},
+			{"Perpetuum mobile", "Perpetuum mobile: balls move, bounce and spin in a 3D room. More at www.vendor.example, in the Download-Shop and from the developers.", "Perpetuum mobile: right mouse button for the context menu", "Perpetuum mobile - test version"}
 		};
 		public static string[,] MessageBoxTexte2 = new string[2,1] {
 			{"Fehler in der Kugelverwaltung."},

@@ -617,6 +617,8 @@ namespace PPM
                 else
                     Bitmap_Grafikausgabe(KgListe, LIndex);
 
+                Wartezeit(LIndex);
+
 
 
 
