@@ -18,7 +18,7 @@ namespace PPMobile.Tests {
 
 		[Fact]
 		public void Dialog_aus_dem_Menue_einmal_offen_Uebernehmen_aendert_die_Einstellung() {
-			using (var F = new PERPETUUM_MOBILE()) {
+			using (var F = Testumgebung.Fenster()) {
 				F.Show();
 				F.PPMGlobals.Kugel_v = 3;
 				PPMOBILE_DIALOG D = Oeffnen(F);
@@ -37,7 +37,7 @@ namespace PPMobile.Tests {
 
 		[Fact]
 		public void Testversion_hoechstens_3_Kugeln_kein_Blocker_keine_Raumgrafik_0() {
-			using (var F = new PERPETUUM_MOBILE()) {
+			using (var F = Testumgebung.Fenster()) {
 				F.Show();
 				F.BGlobals.TESTVERSION = true;
 				F.PPMGlobals.Raumgrafik = 2;
@@ -54,7 +54,7 @@ namespace PPMobile.Tests {
 
 		[Fact]
 		public void Blocker_schaltet_Showablauf_aus() {
-			using (var F = new PERPETUUM_MOBILE()) {
+			using (var F = Testumgebung.Fenster()) {
 				F.Show();
 				F.BGlobals.TESTVERSION = false;
 				F.PPMGlobals.Mit_Blocker = false;
@@ -71,7 +71,7 @@ namespace PPMobile.Tests {
 
 		[Fact]
 		public void Menuewahl_bei_offenem_Dialog_wird_vom_Uebernehmen_nicht_zurueckgesetzt() {
-			using (var F = new PERPETUUM_MOBILE()) {
+			using (var F = Testumgebung.Fenster()) {
 				F.Show();
 				F.BGlobals.TESTVERSION = true;
 				F.PPMGlobals.Raumgrafik = 1;

@@ -18,7 +18,7 @@ namespace PPMobile.Tests {
 
 		[Fact]
 		public void Klangdatei_nach_Nummer_und_Thema_fehlende_Datei_spielt_nicht() {
-			using (var F = new PERPETUUM_MOBILE()) {
+			using (var F = Testumgebung.Fenster()) {
 				DIRECTSOUND DS = F.PPMGlobals.DSound;
 				Assert.Equal(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Klaenge", "Thema1", "Klang3.wav"), DS.Sounds[3].Datei);
 				Assert.Null(DS.Sounds[0]);
@@ -34,7 +34,7 @@ namespace PPMobile.Tests {
 
 		[Fact]
 		public void Ausgabeart_aus_Klangthema_und_Klang3D() {
-			using (var F = new PERPETUUM_MOBILE()) {
+			using (var F = Testumgebung.Fenster()) {
 				PPMOBILE_GLOBALS G = F.PPMGlobals;
 				G.Klangthema = 0; G.Klang3D = true;
 				Assert.False(G.DSound.DS_Ausg);
@@ -50,7 +50,7 @@ namespace PPMobile.Tests {
 
 		[Fact]
 		public void Hoerer_Raumtiefe_entspricht_Abstandsfaktor() {
-			using (var F = new PERPETUUM_MOBILE()) {
+			using (var F = Testumgebung.Fenster()) {
 				DIRECTSOUND DS = F.PPMGlobals.DSound;
 				DS.Direct3D_Listener(4, new Point(0, 800), 25, P(400, 300, 200), P(8, 0, 0), P(0, 0, 1), P(0, 1, 0));
 				Assert.Equal(2f, DS.Hoerer.Position.X, 3);
@@ -64,7 +64,7 @@ namespace PPMobile.Tests {
 
 		[Fact]
 		public void Ball_an_Rueckwand_spielt_Klang3_im_3D_Puffer() {
-			using (var F = new PERPETUUM_MOBILE()) {
+			using (var F = Testumgebung.Fenster()) {
 				PPMOBILE_GLOBALS G = F.PPMGlobals;
 				G.Klang3D = true;
 				G.DSound.Direct3D_Listener(4, new Point(0, 800), 25, P(0, 0, 0), P(0, 0, 0), P(0, 0, 1), P(0, 1, 0));

@@ -7,7 +7,7 @@ using Xunit;
 namespace PPMobile.Tests {
 	// Kugelstoß (SphereShowroom) und Kugelzeichnung (PPMDRAWOBJECT_MT); braucht eine Anzeige (xvfb-run)
 	public class ZeichnenTests : IDisposable {
-		readonly PERPETUUM_MOBILE Form = new PERPETUUM_MOBILE();
+		readonly PERPETUUM_MOBILE Form = Testumgebung.Fenster();
 		readonly PPMOBILE_GLOBALS PG;
 		public ZeichnenTests() {
 			PG = Form.PPMGlobals;
