@@ -69,13 +69,21 @@ namespace zenraTra {
 		}
 		protected override void OnClosed(EventArgs ea) {
 			Zeitgeber.Stop();
-			if (Sensoren) {
+			Sensoren_abmelden();
+			Programm_Init(2, Datenname);
+			base.OnClosed(ea);
+		}
+		protected override void Dispose(bool disposing) {
+			Zeitgeber.Stop();
+			Sensoren_abmelden();
+			base.Dispose(disposing);
+		}
+		void Sensoren_abmelden() {
+			if (Sensoren && SENSOREN.BSensor != null) {
 				SENSOREN.BSensor.DatenGeaendert -= new EventHandler(BSSensor_Handler);
 				SENSOREN.LSensor.DatenGeaendert -= new EventHandler(Lichtsensor_Handler);
 				SENSOREN.Beenden();
 			}
-			Programm_Init(2, Datenname);
-			base.OnClosed(ea);
 		}
 		void ZeitgeberOnTick(object obj, EventArgs ea) {
 			ThreadSynchroStart();

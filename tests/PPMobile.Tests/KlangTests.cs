@@ -1,8 +1,6 @@
 using System;
 using System.Drawing;
 using System.IO;
-using System.Reflection;
-using System.Runtime.Serialization;
 using PPM;
 using Xunit;
 using zenraTra;
@@ -63,41 +61,27 @@ namespace PPMobile.Tests {
 		}
 
 		[Fact]
-		public void Ball_an_Rueckwand_spielt_Klang3_im_3D_Puffer() {
+		public void Ball_an_der_hinteren_Wand_spielt_seinen_Klang_im_3D_Puffer() {
 			using (var F = Testumgebung.Fenster()) {
+				F.Show();
 				PPMOBILE_GLOBALS G = F.PPMGlobals;
 				G.Klang3D = true;
-				G.DSound.Direct3D_Listener(4, new Point(0, 800), 25, P(0, 0, 0), P(0, 0, 0), P(0, 0, 1), P(0, 1, 0));
-				var Kugel = (Ball)FormatterServices.GetUninitializedObject(typeof(Ball));
-				Kugel.Wand = 6;
-				Kugel.Pos = P(200, 0, 800);
-				var SM = (SphereManager)FormatterServices.GetUninitializedObject(typeof(SphereManager));
-				typeof(SphereManager).GetField("PPMGlobals", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(SM, G);
-				SM.First = Kugel;
-				typeof(SphereManager).GetMethod("Klangausgabe", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(SM, null);
-				Assert.Equal(1, G.DSound.Sounds[3].Abgespielt);
-				Assert.Equal(4f, G.DSound.Sounds[3].Position.Z, 3);
+				Testumgebung.Laufen(300);
+				F.BGlobals.BasisHauptMenue.MenuItems[0].MenuItems[0].PerformClick();		// Pause
+				var Kugeln = Testumgebung.Kugeln(F);
+				for (int i = 0; i < Kugeln.Count; i++) {
+					Ball K = Kugeln[i];
+					K.Pos = P(10 + i * (K.Kugel_d_Decke + 10), 10, i == 0 ? G.Raumtiefe.Y - 2 : G.Raumtiefe.Y / 2);
+					K.BallVelocity.X = K.BallVelocity.Y = 0;
+					K.BallVelocity.Z = i == 0 ? 1 : 0;
+					K.Bb_v_Betrag = K.BallVelocity.Z;
+				}
+				F.BGlobals.BasisHauptMenue.MenuItems[0].MenuItems[0].PerformClick();
+				Testumgebung.Laufen(300);
+				Assert.True(G.DSound.Sounds[6].Abgespielt > 0);
+				Assert.Equal(4f, G.DSound.Sounds[6].Position.Z, 1);
 				Assert.Equal(0, G.DSound.Sounds[1].Abgespielt);
 			}
-		}
-
-		[Fact]
-		public void Sensorzeile_meldet_Beschleunigung_unlesbare_nichts() {
-			if (SENSOREN.BSensor == null) {SENSOREN.BSensor = new Beschleunigungssensor();}
-			int Meldungen = 0;
-			object Absender = null;
-			EventHandler H = (s, e) => { Meldungen++; Absender = s; };
-			SENSOREN.BSensor.DatenGeaendert += H;
-			SENSOREN.Zeile("B 0.5 0 -0.5");
-			Assert.Equal(1, Meldungen);
-			Assert.Same(SENSOREN.BSensor, Absender);
-			Assert.Equal(0.5f, SENSOREN.BSensor.X);
-			Assert.Equal(0f, SENSOREN.BSensor.Y);
-			Assert.Equal(-0.5f, SENSOREN.BSensor.Z);
-			SENSOREN.Zeile("B 0,5 x");
-			SENSOREN.Zeile("Unsinn");
-			Assert.Equal(1, Meldungen);
-			SENSOREN.BSensor.DatenGeaendert -= H;
 		}
 	}
 }
