@@ -214,5 +214,31 @@ namespace PPMobile.Tests {
 				Assert.False(Fehler_protokolliert());
 			}
 		}
+
+		[Fact]
+		public void Info_zeigt_Programmname_Logo_und_Text_mit_Links() {
+			using (var F = Fenster()) {
+				F.Show();
+				string Name = null;
+				Image Logo = null;
+				int Links = 0;
+				EventHandler Leerlauf = (o, e) => {
+					foreach (Form A in Application.OpenForms.Cast<Form>().ToArray()) {
+						ABOUTBOX Box = A as ABOUTBOX;
+						if (Box == null) {continue;}
+						Name = Box.labelProductName.Text;
+						Logo = Box.logoPictureBox.Image;
+						Links = ((LinkLabel)Box.textBoxDescription.Controls[0]).Links.Count;
+						Box.Close();
+					}
+				};
+				Application.Idle += Leerlauf;
+				F.BGlobals.BasisHauptMenue.MenuItems[1].MenuItems[5].PerformClick();
+				Application.Idle -= Leerlauf;
+				Assert.Equal(F.Text, Name);
+				Assert.NotNull(Logo);
+				Assert.Equal(3, Links);
+			}
+		}
 	}
 }
