@@ -190,16 +190,19 @@ namespace zenraTra {
 			}
 			try {
 				Directory.CreateDirectory(BGlobals.Datenordner);
-				File.WriteAllText(Path.Combine(BGlobals.Datenordner, "Lizenz.txt"), Schluessel);
+				File.WriteAllText(Lizenzdatei(), Schluessel);
 			} catch (Exception e) {
 				Ausnahmeprotokollierung(e, true);
 			}
 			BGlobals.TESTVERSION = false;
 			Titeltext();
 		}
+		string Lizenzdatei() {
+			return Path.Combine(BGlobals.Datenordner, "Lizenz.txt");
+		}
 		string Lizenz_Lesen() {
 			try {
-				return File.ReadAllText(Path.Combine(BGlobals.Datenordner, "Lizenz.txt"));
+				return File.ReadAllText(Lizenzdatei());
 			} catch {
 				return null;
 			}

@@ -23,11 +23,14 @@ namespace PPM {
 			PPMGlobals.SolidBrush = new SolidBrush(Color.Tan);
 			PPMGlobals.SolidWhiteBrush = new SolidBrush(Color.White);
 			PPMGlobals.SolidBlackBrush = new SolidBrush(Color.Black);
-			PPMGlobals.HatchBrush = new HatchBrush((HatchStyle)PPMGlobals.HatchStyle, Color.SaddleBrown, Color.Wheat);
-			Groessen();
+			Neue_Schraffur();
+			Groessen();											// setzt auch PPM_Init und Showraum_zeichnen
 			if (PPMGlobals.DSound.DirectSoundOK) {PPMGlobals.DSound.Set3DListener(PPMGlobals.KugelRect, PPMGlobals.Positionsmodus, PPMGlobals.Raumtiefe);}
-			PPMGlobals.Showraum_zeichnen = 2;
-			PPMGlobals.PPM_Init = 1;
+		}
+		/// <summary>Schraffurpinsel aus HatchStyle, dunkel auf hell</summary>
+		void Neue_Schraffur() {
+			if (PPMGlobals.HatchBrush != null) {PPMGlobals.HatchBrush.Dispose();}
+			PPMGlobals.HatchBrush = new HatchBrush((HatchStyle)PPMGlobals.HatchStyle, Color.SaddleBrown, Color.Wheat);
 		}
 		/// <summary>Berechnet Raum, Kugelgröße und Blocker aus der Größe der Zeichenfläche</summary>
 		public void Groessen() {
@@ -81,8 +84,7 @@ namespace PPM {
 				return;
 			}
 			if (neue_Grafik) {
-				if (PPMGlobals.HatchBrush != null) {PPMGlobals.HatchBrush.Dispose();}
-				PPMGlobals.HatchBrush = new HatchBrush((HatchStyle)PPMGlobals.HatchStyle, Color.SaddleBrown, Color.Wheat);
+				Neue_Schraffur();
 			}
 			Graphics G = BGlobals.BitmapGrafik;
 			G.Clear(Hintergrund());
