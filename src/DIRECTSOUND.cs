@@ -71,7 +71,7 @@ namespace PPM {
 				} else if (Schleife) {
 					MMSoundPlayer[Nr].PlayLooping();
 				} else {
-					MMSoundPlayer[Nr].Play();
+					Klangpuffer3D.Abspielen(MMSoundPlayer[Nr]);
 				}
 			} else {
 				if (Sounds[Nr] == null) {return;}

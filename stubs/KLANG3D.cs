@@ -1,7 +1,9 @@
 // Stand-in für das 3D-Klanggerät (DirectSound 3D): der Hörer merkt sich Position, Geschwindigkeit
 // und Ausrichtung, die Puffer spielen ihre Datei über System.Media.SoundPlayer ohne 3D-Wirkung.
 using System;
+using System.Collections.Generic;
 using System.Media;
+using System.Threading;
 using PointF3D = zenraTra.BASIS_GLOBALS.PointF3D;
 
 namespace zenraTra {
@@ -20,6 +22,7 @@ namespace zenraTra {
 		public PointF3D Position, Geschwindigkeit;
 		public int Abgespielt;							// Anzahl der Play-Aufrufe
 		SoundPlayer Spieler;
+		static readonly HashSet<SoundPlayer> Laufend = new HashSet<SoundPlayer>();
 		// Konstruktor der Klasse Klangpuffer3D
 		public Klangpuffer3D(string Datei) {
 			this.Datei = Datei;
@@ -30,8 +33,23 @@ namespace zenraTra {
 			if (Schleife) {
 				Spieler.PlayLooping();
 			} else {
-				Spieler.Play();
+				Abspielen(Spieler);
 			}
+		}
+		/// <summary>spielt den Spieler im Hintergrund ab. Monos SoundPlayer nimmt für alle Wiedergaben dasselbe
+		/// Gerät; zwei gleichzeitige Wiedergaben desselben Spielers bringen ALSA zum Absturz. Ein Klang, der noch
+		/// spielt, wird deshalb nicht ein zweites Mal gestartet.</summary>
+		public static void Abspielen(SoundPlayer Spieler) {
+			lock (Laufend) {
+				if (!Laufend.Add(Spieler)) {return;}
+			}
+			ThreadPool.QueueUserWorkItem(delegate {
+				try {
+					Spieler.PlaySync();
+				} finally {
+					lock (Laufend) {Laufend.Remove(Spieler);}
+				}
+			});
 		}
 		public void Stop() {
 			Spieler.Stop();
