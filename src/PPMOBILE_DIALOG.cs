@@ -196,8 +196,7 @@ namespace PPM {
 				}
 			}
 			if (Uebernehmen) {
-				PPMGlobals.PPM_Init = 1;					// PPMobile neu anlegen
-				PPMGlobals.Showraum_zeichnen = 2;
+				((PERPETUUM_MOBILE)Owner).PPMProcs.Groessen();	// Kugelgröße neu wie beim Resize, setzt PPM_Init und Showraum_zeichnen
 				PPMGlobals.Neue_Rotation = true;
 				PPMGlobals.Neue_Drehachse = true;
 				PPMGlobals.neue_Ballbewegung = true;

@@ -1,3 +1,4 @@
+using System.Linq;
 using System.Windows.Forms;
 using PPM;
 using Xunit;
@@ -30,6 +31,14 @@ namespace PPMobile.Tests {
 				Feld<Button>(D, "Uebernehmen").PerformClick();
 				Assert.Equal(7, F.PPMGlobals.Kugel_v);
 				Assert.Equal(1, F.PPMGlobals.PPM_Init);
+				// Kugelgröße 20 statt 10 wirkt ohne Größenänderung des Fensters
+				Testumgebung.Laufen(300);
+				int d_alt = F.PPMGlobals.Kugel_d_min, Decke_alt = Testumgebung.Kugeln(F).Max(K => K.Kugel_d_Decke);
+				Feld<NumericUpDown>(D, "KgGrFaktor").Value = 20;
+				Feld<Button>(D, "Uebernehmen").PerformClick();
+				Testumgebung.Laufen(300);
+				Assert.InRange(F.PPMGlobals.Kugel_d_min, 2 * d_alt, 2 * d_alt + 1);
+				Assert.True(Testumgebung.Kugeln(F).Min(K => K.Kugel_d_Decke) > Decke_alt);
 				Feld<Button>(D, "Abbrechen").PerformClick();
 				Assert.Null(F.PPMobile_Dialog);
 			}
