@@ -52,6 +52,7 @@ namespace zenraTra {
 			Programm_Init(1, Datenname);
 			ErzeugeFormMenues(ref BGlobals.BasisHauptMenue, ref BGlobals.BasisKontextMenue, BGlobals.User_Language);
 			this.Menu = BGlobals.BasisHauptMenueAnzeige ? BGlobals.BasisHauptMenue : null;
+			Titeltext();								// in der gelesenen Sprache
 			BGlobals.StBar.Visible = Statuszeile_Anzeige;
 			BGlobals.FormPanel.Resize += new EventHandler(PanelOnResize);
 			BGlobals.FormPanel.MouseDown += new MouseEventHandler(PanelOnMouseDown);

@@ -147,6 +147,7 @@ namespace PPMobile.Tests {
 			using (var F = Fenster(false)) {
 				F.Show();
 				Assert.Equal(1, F.BGlobals.User_Language);
+				Assert.Equal(PPM_TEXTE.ProjektTexte[0, 3], F.Text);
 				Assert.Equal(2, F.PPMGlobals.Raumgrafik);
 				Assert.True(Programmmenue(F, 3).MenuItems[2].Checked);
 				Assert.Equal(3, F.PPMGlobals.Positionsmodus);
