@@ -87,7 +87,8 @@ namespace PPM {
 				Neue_Schraffur();
 			}
 			Graphics G = BGlobals.BitmapGrafik;
-			G.Clear(Hintergrund());
+			PPMGlobals.Hintergrundfarbe = Hintergrund();		// damit löschen auch die Ausgaberoutinen
+			G.Clear(PPMGlobals.Hintergrundfarbe);
 			Rectangle V = PPMGlobals.SrD.ShowraumRect, H = PPMGlobals.SrD.ShowraumBodenRect;
 			Point[][] Waende = new Point[][] {
 				new Point[] {new Point(V.Left, V.Top), new Point(V.Right, V.Top), new Point(H.Right, H.Top), new Point(H.Left, H.Top)},
@@ -117,9 +118,9 @@ namespace PPM {
 					break;
 			}
 		}
-		/// <summary>Hintergrundfarbe, nach einem Lichtwert heller oder dunkler</summary>
+		/// <summary>Hintergrundfarbe des Forms, nach einem Lichtwert heller oder dunkler</summary>
 		Color Hintergrund() {
-			Color C = PPMGlobals.Hintergrundfarbe;
+			Color C = BGlobals.BPrj.BackColor;
 			Lichtwert_erhalten |= PPMGlobals.neuer_Umgebungslichtwert;
 			if (!Lichtwert_erhalten) {
 				return C;

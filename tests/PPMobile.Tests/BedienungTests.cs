@@ -131,14 +131,15 @@ namespace PPMobile.Tests {
 				SENSOREN.Zeile("B x 1 1");
 				Assert.Equal(8f, G.Ballbewegung.X);
 				Point Mitte = new Point(G.KugelRect.Width / 2, G.KugelRect.Height / 2);
+				F.BGlobals.BasisHauptMenue.MenuItems[0].MenuItems[3].MenuItems[4].PerformClick();	// Raumgrafik Hintergrundfarbe
 				SENSOREN.Zeile("L 50");
 				Laufen(200);
 				Assert.Equal(50, G.Umgebungslichtwert);
-				int Dunkel = F.BGlobals.BasisBitmap.GetPixel(Mitte.X, Mitte.Y).G;
+				Assert.True(G.Hintergrundfarbe.G < F.BackColor.G);
+				Assert.Equal(G.Hintergrundfarbe.ToArgb(), F.BGlobals.BasisBitmap.GetPixel(Mitte.X, Mitte.Y).ToArgb());
 				SENSOREN.Zeile("L 800");
 				Laufen(200);
-				Assert.True(Dunkel < G.Hintergrundfarbe.G);
-				Assert.True(F.BGlobals.BasisBitmap.GetPixel(Mitte.X, Mitte.Y).G > G.Hintergrundfarbe.G);
+				Assert.True(G.Hintergrundfarbe.G > F.BackColor.G);
 				F.Close();
 			}
 		}
