@@ -76,11 +76,12 @@ namespace PPMobile.Tests {
 					K.BallVelocity.Z = i == 0 ? 1 : 0;
 					K.Bb_v_Betrag = K.BallVelocity.Z;
 				}
+				int Kugelklaenge = G.DSound.Sounds[1].Abgespielt;		// zufällige Stöße vor der Pause zählen nicht
 				F.BGlobals.BasisHauptMenue.MenuItems[0].MenuItems[0].PerformClick();
 				Testumgebung.Laufen(300);
 				Assert.True(G.DSound.Sounds[6].Abgespielt > 0);
 				Assert.Equal(4f, G.DSound.Sounds[6].Position.Z, 1);
-				Assert.Equal(0, G.DSound.Sounds[1].Abgespielt);
+				Assert.Equal(Kugelklaenge, G.DSound.Sounds[1].Abgespielt);
 			}
 		}
 	}
