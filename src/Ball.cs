@@ -173,11 +173,15 @@ namespace PPM
         //* Ballbewegung */
            if (PPMGlobals.Bbw_zufaellig || PPMGlobals.Mit_Blocker)  // Ballbewegung wird zufällig
              {
-                // Each component lies in -16..16. All three can be zero (about 1 in 36000 draws),
-                // giving length 0 and NaN components after the division below.
+                // Each component lies in -16..16. All three can be zero (about 1 in 36000 draws);
+                // that draw becomes (1,0,0) as in the set movement below.
                 BallVelocity.X = BGlobals.rand.Next(33) - 16;
                 BallVelocity.Y = BGlobals.rand.Next(33) - 16;
                 BallVelocity.Z = BGlobals.rand.Next(33) - 16;
+                if (BallVelocity.X == 0 && BallVelocity.Y == 0 && BallVelocity.Z == 0)
+                {
+                    BallVelocity.X = 1;
+                }
                 Bb_v_Betrag = (float)Math.Sqrt(BallVelocity.X * BallVelocity.X + BallVelocity.Y * BallVelocity.Y + BallVelocity.Z * BallVelocity.Z);
               }//if (PPMGlobals.Bbw_zufaellig)  // Ballbewegung wird zufällig
             else
@@ -192,7 +196,7 @@ namespace PPM
                 Bb_v_Betrag = (float)Math.Sqrt(BallVelocity.X * BallVelocity.X + BallVelocity.Y * BallVelocity.Y + BallVelocity.Z * BallVelocity.Z);
             }
             // Direction is normalised to length 1; speed is applied later in Position. The
-            // zero-vector guard above prevents a division by zero here. Example: (3,0,4) has
+            // zero-vector guards above prevent a division by zero here. Example: (3,0,4) has
             // length 5 and becomes (0.6,0,0.8).
             BallVelocity.X /= Bb_v_Betrag;
             BallVelocity.Y /= Bb_v_Betrag;

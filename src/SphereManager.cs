@@ -858,7 +858,7 @@ namespace PPM
                 BmAttribut.ClearColorKey();
                 
                 //Originalbild wiederherstellen
-                BGlobals.GDIPlus.DrawImage(BGlobals.BasisBitmap, g_rect1, 0, 0, Kugel.Diameter, Kugel.Diameter, GraphicsUnit.Pixel, BmAttribut);
+                BGlobals.GDIPlus.DrawImage(BGlobals.BasisBitmap, g_rect1, Kugel.GrafikPos.X, Kugel.GrafikPos.Y, Kugel.Diameter, Kugel.Diameter, GraphicsUnit.Pixel, BmAttribut);
             }
 
 
@@ -1004,7 +1004,7 @@ namespace PPM
             //#############
             //Direct3D-Rundumklang
             //#############
-            if (PPMGlobals.DSound.DS_Ausg && PPMGlobals.Klang3D) {
+            if (PPMGlobals.DSound != null && PPMGlobals.DSound.DS_Ausg && PPMGlobals.Klang3D) {
                 
                 Point3D DSVektor, DSSndVektor;
 
@@ -1729,6 +1729,8 @@ namespace PPM
                     BGlobals.GDIPlus.DrawImage(DD_Ausgabebitmap, PPMGlobals.KugelRect, 0, 0, PPMGlobals.KugelRect.Width, PPMGlobals.KugelRect.Height, GraphicsUnit.Pixel, BmAttribut);
                 }
 
+                BmAttribut.Dispose();
+
 
             //Fehlerbehandlung:
             //-----------------
@@ -1796,7 +1798,10 @@ namespace PPM
 
             Kugel.AusgabeBmRect = g_rect;
             // The patch covers the union of old and new square, so one draw erases the old image
-            // and shows the new one.
+            // and shows the new one. Last frame's patch is released first.
+            if (Kugel.BmAusgabe != null)
+                Kugel.BmAusgabe.Dispose();
+
             Kugel.BmAusgabe = new Bitmap(g_rect.Width, g_rect.Height, BGlobals.BitmapGrafik);
 
             HzGrBitmap = Graphics.FromImage(Kugel.BmAusgabe);
@@ -1924,6 +1929,7 @@ namespace PPM
 
             HzGrBitmap.Dispose();
             HzGrBitmap = null;
+            BmAttribut.Dispose();
         }
 
 

@@ -207,6 +207,23 @@ namespace PPMobile.Tests {
 					Laufen(400);
 					Assert.Equal(3, Kugeln(F).Count);
 				}
+				// Bildschirmausgabe: eine überzählige Kugel wird an ihrer eigenen Stelle gelöscht, alte Ausgabebitmaps freigegeben
+				F.PPMGlobals.Grafikausgabemodus = 1;
+				F.PPMGlobals.SynchronSignal = false;
+				Laufen(300);
+				Bitmap Schirm = new Bitmap(F.BGlobals.GDIPlusClientSize.Width, F.BGlobals.GDIPlusClientSize.Height);
+				F.BGlobals.GDIPlus = Graphics.FromImage(Schirm);
+				Ball Weg = Kugeln(F)[0];
+				Bitmap Alt = Kugeln(F)[1].BmAusgabe;
+				F.PPMGlobals.Kugelmax = 2;
+				F.PPMobile.PPMobile();
+				Assert.Equal(2, Kugeln(F).Count);
+				Assert.Throws<ArgumentException>(() => Alt.Width);
+				for (int x = Weg.GrafikPos.X; x < Weg.GrafikPos.X + Weg.Diameter; x++) {
+					for (int y = Weg.GrafikPos.Y; y < Weg.GrafikPos.Y + Weg.Diameter; y++) {
+						if (!Kugeln(F).Any(K => K.AusgabeBmRect.Contains(x, y))) {Assert.Equal(Pixel(F, x, y), Schirm.GetPixel(x, y).ToArgb());}
+					}
+				}
 				F.PPMGlobals.Grafikausgabemodus = 2;
 				Laufen(300);
 				Ball K = Kugeln(F).First(k => k.Ausgeben);
