@@ -210,10 +210,8 @@ namespace PPM
         {
             int Gr_Test;
             Ball[] KgGetroffen = new Ball[2];
-            Rectangle GR;
-            GR = new Rectangle();
-            Point P_Z;
-            P_Z = new Point();
+            Rectangle GR = new Rectangle();
+            Point P_Z = new Point();
             // Random placement starts at the front of the room and moves deeper only when the
             // front layer is crowded.
             Pos.Z = PPMGlobals.Raumtiefe.Y - 1;
@@ -548,10 +546,8 @@ namespace PPM
         /************* RectTest *************/
         public bool RectTest(Rectangle TestRect, Point Testz, bool Ptr_Array, Ball First, Ball[] KgGetroffen, Ball Kugel_Objekt)
         {
-            int Kugelptr_Array;
-            Ball Kg_First;
-            Kugelptr_Array = 0;
-            Kg_First = First;
+            int Kugelptr_Array = 0;
+            Ball Kg_First = First;
             while (Kg_First != null)
             {
                 // Depth span of a ball is Pos.Z - Kugel_d_Decke up to Pos.Z; Testz gives the same
@@ -642,8 +638,7 @@ namespace PPM
         //*
         public void GrafikPos_3D()
         {
-            Rectangle Gr_Showraum;
-            Gr_Showraum = new Rectangle();
+            Rectangle Gr_Showraum = new Rectangle();
             int Tiefe = -100000;
             int TiefeUnten = -100000;
 
@@ -735,9 +730,9 @@ namespace PPM
                 BallVelocity.X += PPMGlobals.Ballbewegung.X;
                 BallVelocity.Y += PPMGlobals.Ballbewegung.Y;
                 BallVelocity.Z += PPMGlobals.Ballbewegung.Z;
-                RL = (float)Math.Sqrt((float)PPMGlobals.Ballbewegung.X * PPMGlobals.Ballbewegung.X +
-                               (float)PPMGlobals.Ballbewegung.Y * PPMGlobals.Ballbewegung.Y +
-                               (float)PPMGlobals.Ballbewegung.Z * PPMGlobals.Ballbewegung.Z);
+                RL = (float)Math.Sqrt(PPMGlobals.Ballbewegung.X * PPMGlobals.Ballbewegung.X +
+                               PPMGlobals.Ballbewegung.Y * PPMGlobals.Ballbewegung.Y +
+                               PPMGlobals.Ballbewegung.Z * PPMGlobals.Ballbewegung.Z);
                 BV = RL * PPMGlobals.Kugel_v / 12f;
             }
             else
@@ -757,7 +752,7 @@ namespace PPM
             // other balls in one step.
             if (BV > 2500)
             {
-                BV = Math.Min(BV, 2500);
+                BV = 2500;
             }
 
             // Movement is accumulated in float Rest; only whole units move the ball, and the
@@ -1076,8 +1071,7 @@ namespace PPM
         private void Blocker_Test()
         {
             Rectangle RGKugel = new Rectangle(Pos.X, Pos.Y, Kugel_d_Decke, Kugel_d_Decke);
-            Point KP;
-            KP = Point.Empty;
+            Point KP = Point.Empty;
             int Akt_Tiefe = Pos.Z - Kugel_d_Decke;
 
 
@@ -1158,8 +1152,7 @@ namespace PPM
         private void Urteil(Ball[] KgGetroffen)
         {
             int alpha = 0;
-            BASIS_GLOBALS.PointF3D Tobj;
-            Tobj = new BASIS_GLOBALS.PointF3D();
+            BASIS_GLOBALS.PointF3D Tobj = new BASIS_GLOBALS.PointF3D();
 
             if (Block)
             {
