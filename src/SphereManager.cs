@@ -370,9 +370,8 @@ namespace PPM
 
                     //Zufall, Programm. oder Manipul. (Hintergrund):
                     case 5:
-                        // Values 4-5 are remapped to 0-3 and 6-7 to 8-11, so with this type group
-                        // 4-7 occurs only via the values already in 8-11 never; the first number
-                        // ends in 0-3 or 8-11.
+                        // Values 4-5 are drawn again from 0-3 and 6-7 from 8-11, so the first
+                        // number never lies in 4-7; it ends in 0-3 or 8-11.
                         Obj_Nr = BGlobals.rand.Next(12);
                         if (Obj_Nr > 3 && Obj_Nr < 6)
                             Obj_Nr = BGlobals.rand.Next(4);
@@ -489,7 +488,7 @@ namespace PPM
                  
                 // One slot more than the maximum ball count, because Sortieren writes a null
                 // terminator after the last used entry.
-                object[] KgListe = new object [this.PPMGlobals.PPMKUGELMAX_ANZ + 1];
+                Ball[] KgListe = new Ball [this.PPMGlobals.PPMKUGELMAX_ANZ + 1];
                 int LIndex = 0;  //KgListe-Array-Index
                 
 
@@ -718,7 +717,7 @@ namespace PPM
         //**********
         //Ausgabeliste sortieren:
         //**********
-        void Sortieren(object[] KgListe, ref int LIndex)
+        void Sortieren(Ball[] KgListe, ref int LIndex)
         {
 
             //Vorige ausgegebene Kugeln löschen
@@ -796,7 +795,7 @@ namespace PPM
                     // visible ball is hidden and not drawn.
                     while (j >= 0 && Nachher.Ausgeben) {
 
-                        Kugel = (Ball)KgListe[j];
+                        Kugel = KgListe[j];
 
                         if (Kugel.Ausgeben == true && Kugel.GrafikPos.X <= Nachher.GrafikPos.X && Kugel.GrafikPos.Y <= Nachher.GrafikPos.Y && Kugel.GrafikPos.X + Kugel.Diameter >= Nachher.GrafikPos.X + Nachher.Diameter && Kugel.GrafikPos.Y + Kugel.Diameter >= Nachher.GrafikPos.Y + Nachher.Diameter)
                             Nachher.Ausgeben = false;
@@ -918,7 +917,7 @@ namespace PPM
 
                 // Sleep shortens as more balls are shown. Example: 2 of Kugelmax 8 visible and 25
                 // calls per second give (1 - 2/8) * 40 = 30 ms.
-                int Wartewert = (int)((1f - (float)(LIndex + 1) / (float)PPMGlobals.Kugelmax) * (1000 / PPMobile.PPM_Aufruf_Anz));
+                int Wartewert = (int)((1f - (float)(LIndex + 1) / PPMGlobals.Kugelmax) * (1000 / PPMobile.PPM_Aufruf_Anz));
                 Thread.Sleep(Wartewert);
             }
         }
@@ -931,11 +930,8 @@ namespace PPM
         //**********
         void Showablaufverw(int Showraum_neu_zeichnen)
         {
-            Point3D HzPos;
-
-
             // Old viewer position kept to derive the viewer's movement vector for 3D sound.
-            HzPos = PPMGlobals.SrD.ZuschauerPos;
+            Point3D HzPos = PPMGlobals.SrD.ZuschauerPos;
 
             PPMGlobals.SrD.ZuschauerB_v.X = PPMGlobals.SrD.ZuschauerB_v.Y = 0;
             PPMGlobals.SrD.ZuschauerB_v.Z = 1;
@@ -1167,23 +1163,23 @@ namespace PPM
             if (Kugel.Wand == 6)
                 PPMGlobals.DSound.Sound_Play(3, false, false, false, Kugel.Pos, Kugel.Movement);
 
-            //Decke Ton:
+            //Frontwand Ton:
             else if (Kugel.Wand == 5)
                 PPMGlobals.DSound.Sound_Play(6, false, false, false, Kugel.Pos, Kugel.Movement);
 
-            //Boden Ton
+            //Linke Wand Ton:
             else if (Kugel.Wand == 1)
                 PPMGlobals.DSound.Sound_Play(4, false, false, false, Kugel.Pos, Kugel.Movement);
 
-            //Linke Ton:
+            //Rechte Wand Ton:
             else if (Kugel.Wand == 2)
                 PPMGlobals.DSound.Sound_Play(5, false, false, false, Kugel.Pos, Kugel.Movement);
 
-            //Rechte Ton:
+            //Decke Ton:
             else if (Kugel.Wand == 3)
                 PPMGlobals.DSound.Sound_Play(2, false, false, false, Kugel.Pos, Kugel.Movement);
 
-            //Frontwand Ton:
+            //Boden Ton:
             else if (Kugel.Wand == 4)
                 PPMGlobals.DSound.Sound_Play(7, false, false, false, Kugel.Pos, Kugel.Movement);
 
@@ -1209,7 +1205,7 @@ namespace PPM
         //**********
         //Bitmap-Grafikausgabe:
         //**********
-        void Bitmap_Grafikausgabe(object[] KgListe, int LIndex)
+        void Bitmap_Grafikausgabe(Ball[] KgListe, int LIndex)
         {
             Rectangle RectA = new Rectangle();
             Rectangle RectB = new Rectangle();
@@ -1235,7 +1231,7 @@ namespace PPM
                 //#######################
                 for (int i = LIndex; i >= 0; i--) { //Rückwärts
 
-                    Kugel = (Ball)KgListe[i];
+                    Kugel = KgListe[i];
 
                     if (Kugel.Ausgeben) {
                         RectX.X = Kugel.GrafikPos.X;
@@ -1302,7 +1298,7 @@ namespace PPM
                 //========================================
                 for (int i = LIndex; i >= 0; i--) { //Rückwärts
 
-                    Kugel = (Ball)KgListe[i];
+                    Kugel = KgListe[i];
 
                     if (Kugel.Ausgeben) {
 
@@ -1372,7 +1368,7 @@ namespace PPM
         //**********
         //Rotation:
         //**********
-        void Rotation_MT(bool MT_Ablauf, object[] KgListe, int LIndex)
+        void Rotation_MT(bool MT_Ablauf, Ball[] KgListe, int LIndex)
         {
 
             if (LIndex < 0)
@@ -1383,12 +1379,12 @@ namespace PPM
         }
 
 
-        void Rotation_seriell(object[] KgListe, int LIndex)
+        void Rotation_seriell(Ball[] KgListe, int LIndex)
         {
             //Rückwärts
             for (; LIndex >= 0; LIndex--) { 
 
-                Kugel = (Ball)KgListe[LIndex];
+                Kugel = KgListe[LIndex];
 
                 // Each ball bitmap is cleared to white, the transparent colour, then redrawn.
                 HzGrBitmap = Graphics.FromImage(Kugel.BmKugel);
@@ -1528,8 +1524,8 @@ namespace PPM
                 }
 
 
-                // Clears only bit 0 of Konstruktor; the mask is int.MaxValue - 1.
-                Kugel.Konstruktor &= 2147483646;
+                // Clears bit 0 of Konstruktor, and with it the sign bit.
+                Kugel.Konstruktor &= int.MaxValue - 1;
 
 
             //Fehlerbehandlung:
@@ -1545,11 +1541,10 @@ namespace PPM
         //**********
         //Grafikausgabe ins Basisbitmap:
         //**********
-        void Basisbitmap_Grafikausgabe(object[] KgListe, int LIndex)
+        void Basisbitmap_Grafikausgabe(Ball[] KgListe, int LIndex)
         {
 
-            Rectangle g_rect;
-            g_rect = new Rectangle();
+            Rectangle g_rect = new Rectangle();
 
 
             try {
@@ -1570,7 +1565,7 @@ namespace PPM
                 //#######################
                 for (int i = LIndex; i >= 0; i--) { //Rückwärts
 
-                    Kugel = (Ball)KgListe[i];
+                    Kugel = KgListe[i];
 
                     if (Kugel.Ausgeben) {
 
@@ -1638,7 +1633,7 @@ namespace PPM
         //Bildschirm-Grafikausgabe:
         //**********
 
-        void Bildschirm_Grafikausgabe(int LIndex, object[] KgListe)
+        void Bildschirm_Grafikausgabe(int LIndex, Ball[] KgListe)
         {
 
             try {
@@ -1656,7 +1651,7 @@ namespace PPM
 
                 for (int i = LIndex; i >= 0; i--) { //Rückwärts
 
-                    Kugel = (Ball)KgListe[i];
+                    Kugel = KgListe[i];
 
 
                     //Überlagerung der Bitmaps, wo es geht:
@@ -1698,7 +1693,7 @@ namespace PPM
 
 
                     while (LIndex >= 0) {
-                        Kugel = (Ball)KgListe[LIndex];
+                        Kugel = KgListe[LIndex];
 
                         //Bitmap hineinbringen
                         if (Kugel.BmAusgabe != null)
@@ -1741,16 +1736,13 @@ namespace PPM
         }
 
 
-        void Bitmap_Ueberlagerung(int LIndex, object[] KgListe)
+        void Bitmap_Ueberlagerung(int LIndex, Ball[] KgListe)
         {
-            Rectangle g_rect, g_rect_Alt, g_rect_Neu;
-            Rectangle g_rect_h, g_rect_D_h;
-
-            g_rect = new Rectangle();
-            g_rect_Alt = new Rectangle();
-            g_rect_Neu = new Rectangle();
-            g_rect_h = new Rectangle();
-            g_rect_D_h = new Rectangle();
+            Rectangle g_rect = new Rectangle();
+            Rectangle g_rect_Alt = new Rectangle();
+            Rectangle g_rect_Neu = new Rectangle();
+            Rectangle g_rect_h = new Rectangle();
+            Rectangle g_rect_D_h = new Rectangle();
 
 
             ImageAttributes BmAttribut = new ImageAttributes();
@@ -1826,7 +1818,7 @@ namespace PPM
             //=====================
 
             while (LIndex >= 0) {
-                Ball Dm_Kugel = (Ball)KgListe[LIndex];
+                Ball Dm_Kugel = KgListe[LIndex];
 
                 if (Dm_Kugel == Kugel) {
                     AbObjekt = false;
