@@ -82,58 +82,58 @@ namespace PPM {
 			} catch {
 				return Datei;
 			}
-			BinaryReader bw = null;
+			BinaryReader br = null;
 			BinaryWriter bwr = null;
 			try {
 				if (Aktion == 1) {
-					bw = new BinaryReader (f1);
-					PPMGlobals.Raumgrafik      = bw.ReadInt32();
-					PPMGlobals.Raumfaktor      = bw.ReadInt32();
+					br = new BinaryReader (f1);
+					PPMGlobals.Raumgrafik      = br.ReadInt32();
+					PPMGlobals.Raumfaktor      = br.ReadInt32();
 					// Raumfaktor is capped at 12 but has no lower bound; for example a stored 20
 					// becomes 12, and a negative value passes through.
 					if (PPMGlobals.Raumfaktor >12) {PPMGlobals.Raumfaktor  = 12;}
-					PPMGlobals.HatchStyle      = bw.ReadInt32();
+					PPMGlobals.HatchStyle      = br.ReadInt32();
 					// An out-of-range speed is reset to 3 rather than clamped; for example a
 					// stored 15 becomes 3, not 12.
-					PPMGlobals.Kugel_v      = bw.ReadInt32();      if (PPMGlobals.Kugel_v < 0 || PPMGlobals.Kugel_v > 12) {PPMGlobals.Kugel_v = 3;}
-					PPMGlobals.Kv_impulsiv      = bw.ReadBoolean();
-					PPMGlobals.Mit_Schwerkraft      = bw.ReadBoolean();
-					PPMGlobals.Kv_dynamisch    = bw.ReadInt32();
-					PPMGlobals.Showablauf      = bw.ReadBoolean();
+					PPMGlobals.Kugel_v      = br.ReadInt32();      if (PPMGlobals.Kugel_v < 0 || PPMGlobals.Kugel_v > 12) {PPMGlobals.Kugel_v = 3;}
+					PPMGlobals.Kv_impulsiv      = br.ReadBoolean();
+					PPMGlobals.Mit_Schwerkraft      = br.ReadBoolean();
+					PPMGlobals.Kv_dynamisch    = br.ReadInt32();
+					PPMGlobals.Showablauf      = br.ReadBoolean();
 					// Positionsmodus must be 1 to 4, because the menus index their items with
 					// Positionsmodus-1. For example a stored 0 would otherwise give index -1.
-					PPMGlobals.Positionsmodus  = bw.ReadInt32();      if (PPMGlobals.Positionsmodus <1 || PPMGlobals.Positionsmodus>4) {
+					PPMGlobals.Positionsmodus  = br.ReadInt32();      if (PPMGlobals.Positionsmodus <1 || PPMGlobals.Positionsmodus>4) {
 						PPMGlobals.Positionsmodus = 1;
 					}
-					PPMGlobals.PPMSchwerkraftfaktor = bw.ReadInt32();
-					PPMGlobals.Ballanordnung   = bw.ReadInt32();
-					PPMGlobals.Ballbewegung.X  = bw.ReadSingle();
-					PPMGlobals.Ballbewegung.Y  = bw.ReadSingle();
-					PPMGlobals.Ballbewegung.Z  = bw.ReadSingle();
-					PPMGlobals.Bbw_zufaellig    = bw.ReadBoolean();
-					PPMGlobals.Kugelmax        = bw.ReadInt32();
+					PPMGlobals.PPMSchwerkraftfaktor = br.ReadInt32();
+					PPMGlobals.Ballanordnung   = br.ReadInt32();
+					PPMGlobals.Ballbewegung.X  = br.ReadSingle();
+					PPMGlobals.Ballbewegung.Y  = br.ReadSingle();
+					PPMGlobals.Ballbewegung.Z  = br.ReadSingle();
+					PPMGlobals.Bbw_zufaellig    = br.ReadBoolean();
+					PPMGlobals.Kugelmax        = br.ReadInt32();
 					// Kugelmax is clamped to the range 1 to PPMKUGELMAX_ANZ. For example 0 becomes
 					// 1, and with a maximum of 3 a stored 8 becomes 3.
 					if (PPMGlobals.Kugelmax < 1) {PPMGlobals.Kugelmax = 1;}
 					else if(PPMGlobals.Kugelmax >  PPMGlobals.PPMKUGELMAX_ANZ) {PPMGlobals.Kugelmax = PPMGlobals.PPMKUGELMAX_ANZ;}
-					PPMGlobals.KgGrFaktor      = bw.ReadInt32();
-					PPMGlobals.Rotation        = bw.ReadInt32();
-					PPMGlobals.Rotat_Zufall    = bw.ReadBoolean();
-					PPMGlobals.Drehachse.X     = bw.ReadInt32();
-					PPMGlobals.Drehachse.Y     = bw.ReadInt32();
-					PPMGlobals.Drehachse.Z     = bw.ReadInt32();
-					PPMGlobals.Objekt_Art      = bw.ReadInt32();
-					PPMGlobals.KgGrvariabel    = bw.ReadInt32();
-					PPMGlobals.SynchronSignal  = bw.ReadBoolean();
-					PPMGlobals.int_Arithmetik  = bw.ReadBoolean();
-					PPMGlobals.Grafikausgabemodus = bw.ReadInt32();
-					PPMGlobals.Klangthema      = bw.ReadInt32();
-					PPMGlobals.Klang3D         = bw.ReadBoolean();
+					PPMGlobals.KgGrFaktor      = br.ReadInt32();
+					PPMGlobals.Rotation        = br.ReadInt32();
+					PPMGlobals.Rotat_Zufall    = br.ReadBoolean();
+					PPMGlobals.Drehachse.X     = br.ReadInt32();
+					PPMGlobals.Drehachse.Y     = br.ReadInt32();
+					PPMGlobals.Drehachse.Z     = br.ReadInt32();
+					PPMGlobals.Objekt_Art      = br.ReadInt32();
+					PPMGlobals.KgGrvariabel    = br.ReadInt32();
+					PPMGlobals.SynchronSignal  = br.ReadBoolean();
+					PPMGlobals.int_Arithmetik  = br.ReadBoolean();
+					PPMGlobals.Grafikausgabemodus = br.ReadInt32();
+					PPMGlobals.Klangthema      = br.ReadInt32();
+					PPMGlobals.Klang3D         = br.ReadBoolean();
 					// Pads the read position up to byte 1800, so the settings block always spans a
 					// fixed length and a later reader can start at a known offset. The last value
 					// read is discarded; this loop only advances the stream.
 					while (f1.Position < 1800) {
-						letztebytenull = bw.ReadBoolean();
+						letztebytenull = br.ReadBoolean();
 					}
 				} else if (Aktion == 2) {
 					bwr = new BinaryWriter (f1);
@@ -182,8 +182,8 @@ namespace PPM {
 				}
 			} finally {
 				// Closing the reader or writer also closes f1.
-				if (Aktion == 1 && bw  != null) {	// Schließen
-					bw.Close();
+				if (Aktion == 1 && br  != null) {	// Schließen
+					br.Close();
 				} else if (Aktion == 2 && bwr != null) {	// Schließen
 					bwr.Close();
 				}
@@ -498,12 +498,11 @@ namespace PPM {
 					PPMGlobals.Mit_Blocker = false;
 				}
 				MenuItem Prgmenuitem = (MenuItem) obj;
-				int ItemIndex = 0;
-        		int User_Language1 = BASIS_MENUE_TEXTE.ProgrammMenueTexte.GetLength(1);
-				ItemIndex = Prgmenuitem.Index;
+				int ItemIndex = Prgmenuitem.Index;
+        		int ProgrammMenuLangAnz = BASIS_MENUE_TEXTE.ProgrammMenueTexte.GetLength(1);
         		// Indexes below the number of base menu entries belong to the base class. Only
         		// higher indexes are handled by the switch below.
-        		if (ItemIndex < User_Language1) {										// aus der Basisklasse.   0= Datei-MNEUPOINT
+        		if (ItemIndex < ProgrammMenuLangAnz) {										// aus der Basisklasse.   0= Datei-MNEUPOINT
         			base.ProgrammMenueOnClick(obj, ea);									// Basis-Projektmenue
 					PPMProcs.RMausTaste(null);
         		} else {
@@ -574,9 +573,8 @@ namespace PPM {
 				PPMGlobals.Mit_Blocker = false;
 			}
 			MenuItem KontextMenuitem = (MenuItem) obj;
-			int ItemIndex = 0;
+			int ItemIndex = KontextMenuitem.Index;
    			int KontextMenuLangAnz = BASIS_MENUE_TEXTE.KontextMenueTexte.GetLength(1);
-			ItemIndex = KontextMenuitem.Index;
 			if (ItemIndex < KontextMenuLangAnz) {										// aus der Basisklasse.   0= Datei-MNEUPOINT
 				base.KontextMenueOnClick(obj, ea);										// Basis-Projektmenue
 				PPMProcs.RMausTaste(null);
@@ -632,8 +630,7 @@ namespace PPM {
 		/// <param name="ea">zu uebergeben ist EventArgs.Empty</param>
 		public void RaumgrafikMenueOnClick(Object obj, EventArgs ea) {
 			MenuItem rgmenuitem = (MenuItem) obj;
-			int index = 0;
-			index = rgmenuitem.Index;
+			int index = rgmenuitem.Index;
 			int KontextMenuLangAnz = BASIS_MENUE_TEXTE.KontextMenueTexte.GetLength(1);
 			// The old check mark is cleared in both menus before Raumgrafik changes, because the
 			// old value is still needed as the index.
@@ -673,8 +670,7 @@ namespace PPM {
 		/// <param name="ea">zu uebergeben ist EventArgs.Empty</param>
 		public void RaumpositionMenueOnClick(Object obj, EventArgs ea) {
 			MenuItem rpmenuitem = (MenuItem) obj;
-			int index = 0;
-			index = rpmenuitem.Index;
+			int index = rpmenuitem.Index;
 			int KontextMenuLangAnz = BASIS_MENUE_TEXTE.KontextMenueTexte.GetLength(1);
 			// The old mode (1 to 4) is unchecked at index Positionsmodus-1 before the new mode
 			// index+1 is stored.
@@ -704,8 +700,7 @@ namespace PPM {
 		// Aufruf von der Basisklasse HilfeMenueOnClick mit -base.HilfeMenueOnClick(obj, ea);-
 		public override void HilfeMenueOnClick (Object obj, EventArgs ea) {											// zu überlagernde Methode
 			MenuItem Hilfemenuitem = (MenuItem) obj;
-			int ItemIndex = 0;
- 			ItemIndex = Hilfemenuitem.Index;
+			int ItemIndex = Hilfemenuitem.Index;
 			switch(ItemIndex) {
 				case 2:    // aa)  Hilfe
 					switch (BGlobals.Help_Language) {
