@@ -662,8 +662,8 @@ namespace PPM {
 		/// <param name="obj">sender/ausloesende Control</param>
 		/// <param name="ea">zu uebergeben ist EventArgs.Empty</param>
 		private void RaumgrafikMenueOnSelect(object obj, EventArgs ea) {
-			MenuItem KontextMenuitem = (MenuItem)obj;
-			BGlobals.StBar.Panels[0].Text = PPM_MENUE_TEXTE.RaumgrafikMenueTexte[BGlobals.User_Language-1, KontextMenuitem.Index, 1];
+			MenuItem rgmenuitem = (MenuItem)obj;
+			BGlobals.StBar.Panels[0].Text = PPM_MENUE_TEXTE.RaumgrafikMenueTexte[BGlobals.User_Language-1, rgmenuitem.Index, 1];
 		}
 		/// <summary>wird bei MenueClick auf Raumposition-Menuepunkt aufgerufen</summary>
 		/// <param name="obj">sender/ausloesende Control</param>
@@ -690,8 +690,8 @@ namespace PPM {
 		/// <param name="obj">sender/ausloesende Control</param>
 		/// <param name="ea">zu uebergeben ist EventArgs.Empty</param>
 		private void RaumpositionMenueOnSelect(object obj, EventArgs ea) {
-			MenuItem KontextMenuitem = (MenuItem)obj;
-			BGlobals.StBar.Panels[0].Text = PPM_MENUE_TEXTE.RaumpositionMenueTexte[BGlobals.User_Language-1, KontextMenuitem.Index, 1];
+			MenuItem rpmenuitem = (MenuItem)obj;
+			BGlobals.StBar.Panels[0].Text = PPM_MENUE_TEXTE.RaumpositionMenueTexte[BGlobals.User_Language-1, rpmenuitem.Index, 1];
 		}
 		#endregion
 		/// <summary>HilfeMenue_OnClick</summary>
